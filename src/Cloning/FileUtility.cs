@@ -127,7 +127,7 @@ namespace CloningTool
             foreach (string dir in dirList)
             {
                 // 相対パス
-                var relativePath = dir.Substring(inSrcPath.Length).Trim('\\');
+                var relativePath = dir.Substring(inSrcPath.Length).Trim(Path.DirectorySeparatorChar);
                 // コピー先のフォルダのパス
                 var dstpath = Path.Combine(inDstPath, relativePath);
                 // なければ作る
@@ -145,7 +145,7 @@ namespace CloningTool
             foreach (string filepath in fileList)
             {
                 // 相対パス
-                var relativePath = filepath.Substring(inSrcPath.Length).Trim('\\');
+                var relativePath = filepath.Substring(inSrcPath.Length).Trim(Path.DirectorySeparatorChar);
                 // コピー先のファイルパス
                 var dstpath = Path.Combine(inDstPath, relativePath);
                 // ファイルはコピーする
