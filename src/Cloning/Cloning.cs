@@ -36,6 +36,7 @@ namespace CloningTool
 
             string allUsersProfilePath = PathHost.GetAllUsersProfilePath();
             string appDataPath = PathHost.GetAppDataPath();
+            bool backedUp = true;
             if (Directory.Exists(allUsersProfilePath))
             {
                 // コピー元がある場合,テンプレートにバックアップする
@@ -48,9 +49,9 @@ namespace CloningTool
                 inFileUtility.CreateDirectory(dstpath);
 
                 // ドキュメントフォルダ配下をバックアップ
-                inFileUtility.CopyDirectory(appDataPath, dstpath, PathHost.SETTINGS, true);
-                inFileUtility.CopyDirectory(appDataPath, dstpath, PathHost.CONNECT_LIST, true);
-                inFileUtility.CopyDirectory(appDataPath, dstpath, PathHost.TABLET_LEARNIG, true);
+                backedUp &= inFileUtility.CopyDirectory(appDataPath, dstpath, PathHost.SETTINGS, true) || !Directory.Exists(Path.Combine(appDataPath, PathHost.SETTINGS));
+                backedUp &= inFileUtility.CopyDirectory(appDataPath, dstpath, PathHost.CONNECT_LIST, true) || !Directory.Exists(Path.Combine(appDataPath, PathHost.CONNECT_LIST));
+                backedUp &= inFileUtility.CopyDirectory(appDataPath, dstpath, PathHost.TABLET_LEARNIG, true) || !Directory.Exists(Path.Combine(appDataPath, PathHost.TABLET_LEARNIG));
 
                 {
                     // ClientGUIDをリセットする
@@ -92,7 +93,11 @@ namespace CloningTool
                 inFileUtility.DeleteDirectory(Path.Combine(allUsersProfilePath, PathHost.OPERATION_LOG));
             }
 
-            inFileUtility.DeleteDirectory(appDataPath);
+            // バックアップできなかった時は、唯一のコピーを失わないよう残しておく
+            if (backedUp)
+            {
+                inFileUtility.DeleteDirectory(appDataPath);
+            }
 
 
             // ドキュメントフォルダ配下を削除する

@@ -73,6 +73,26 @@ namespace CloningTool.Tests
         }
 
         [Fact]
+        public void Start_KeepsHostUserDataWhenBackupFails()
+        {
+            var locked = Path.Combine(UserPath, "Host", "Settings", "a.xml");
+            Write(locked, "a");
+            Write(Path.Combine(CommonPath, "Host", "Settings", "CommonSetting.xml"), "<AdminSettingModel />");
+
+            using (new FileStream(locked, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                new Cloning().Start();
+            }
+
+            Assert.Equal("a", File.ReadAllText(locked));
+
+            // 解放後は、ConnectList などが無くてもバックアップしてから削除される
+            new Cloning().Start();
+            Assert.Equal("a", File.ReadAllText(Path.Combine(CommonPath, "Host", "Settings", "UsersMaster", "Settings", "a.xml")));
+            Assert.False(Directory.Exists(Path.Combine(UserPath, "Host")));
+        }
+
+        [Fact]
         public void Start_CountsHostWithoutGuids()
         {
             Write(Path.Combine(CommonPath, "Host", "Settings", "CommonSetting.xml"), "<AdminSettingModel><Other>keep</Other></AdminSettingModel>");
