@@ -103,7 +103,7 @@ namespace CloningTool
             // ドキュメントフォルダ配下を削除する
             {
                 var docPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                var path = Path.Combine(docPath, PathHost.PURODUCT_NAME);
+                var path = Path.Combine(docPath, PathHost.PRODUCT_NAME);
                 inFileUtility.DeleteDirectory(path);
             }
 
@@ -156,7 +156,7 @@ namespace CloningTool
             {
                 // ドキュメントフォルダ配下を削除する
                 var docPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                var path = Path.Combine(docPath, PathHost.PURODUCT_NAME);
+                var path = Path.Combine(docPath, PathHost.PRODUCT_NAME);
                 inFileUtility.DeleteDirectory(path);
             }
 

@@ -20,7 +20,7 @@ namespace CloningTool
         /// </returns>
         public static string GetClientCommonPath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), PathHost.COMPANY_NAME, PathHost.PURODUCT_NAME, CLIENT);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), PathHost.COMPANY_NAME, PathHost.PRODUCT_NAME, CLIENT);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace CloningTool
         /// </returns>
         public static string GetClientUserPath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PathHost.COMPANY_NAME, PathHost.PURODUCT_NAME, CLIENT);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PathHost.COMPANY_NAME, PathHost.PRODUCT_NAME, CLIENT);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace CloningTool
     {
         #region 定数定義
         public const string COMPANY_NAME = @"QualaTo";
-        public const string PURODUCT_NAME = "xSync Classroom";
+        public const string PRODUCT_NAME = "xSync Classroom";
         public const string HOST = "Host";
         public const string LOG = @"Log";
         public const string OPERATION_LOG = @"Operation Log";
@@ -30,7 +30,7 @@ namespace CloningTool
         /// </returns>
         public static string GetAllUsersProfilePath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), COMPANY_NAME, PURODUCT_NAME, HOST);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), COMPANY_NAME, PRODUCT_NAME, HOST);
         }
 
         /// <summary>
@@ -41,12 +41,12 @@ namespace CloningTool
         /// </returns>
         public static string GetBinPath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), COMPANY_NAME, PURODUCT_NAME, HOST);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), COMPANY_NAME, PRODUCT_NAME, HOST);
         }
 
         public static string GetAppDataPath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), COMPANY_NAME, PURODUCT_NAME, HOST);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), COMPANY_NAME, PRODUCT_NAME, HOST);
         }
     }
 }
