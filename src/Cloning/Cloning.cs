@@ -22,10 +22,10 @@ namespace CloningTool
         public Result Start()
         {
             Result retVal = Cloning.Result.Nothing;
-            using (var f = new FileUtility())
+            using (var fileUtility = new FileUtility())
             {
-                retVal |= CloningHost(f);
-                retVal |= CloningClient(f);
+                retVal |= CloningHost(fileUtility);
+                retVal |= CloningClient(fileUtility);
             }
             return retVal;
         }
