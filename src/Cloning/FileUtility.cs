@@ -42,17 +42,17 @@ namespace CloningTool
                 return true;
             }
 
-            bool flag = false;
+            bool created = false;
             try
             {
                 Directory.CreateDirectory(inPath);
-                flag = true;
+                created = true;
             }
             catch
             {
             }
 
-            return flag;
+            return created;
         }
 
         /// <summary>
@@ -193,13 +193,13 @@ namespace CloningTool
                 return false;
             }
 
-            bool flag = false;
+            bool moved = false;
 
             // 移動
             try
             {
                 Directory.Move(inSrcPath, inDstPath);
-                flag = true;
+                moved = true;
             }
             catch
             {
@@ -207,7 +207,7 @@ namespace CloningTool
             }
 
             // 移動できた時はここで終了
-            if (flag)
+            if (moved)
             {
                 return true;
             }
@@ -292,7 +292,7 @@ namespace CloningTool
                 return false;
             }
 
-            bool flag = false;
+            bool copied = false;
 
             try
             {
@@ -305,14 +305,14 @@ namespace CloningTool
 
                 // ファイルのコピー実施
                 File.Copy(inSrcPath, inDstPath, inOverWrite);
-                flag = true;
+                copied = true;
             }
             catch
             {
                 // コピー失敗
             }
 
-            return flag;
+            return copied;
         }
 
         /// <summary>
@@ -335,13 +335,13 @@ namespace CloningTool
                 return false;
             }
 
-            bool flag = false;
+            bool moved = false;
 
             // 移動
             try
             {
                 File.Move(inSrcPath, inDstPath);
-                flag = true;
+                moved = true;
             }
             catch
             {
@@ -349,7 +349,7 @@ namespace CloningTool
             }
 
             // 移動できた時はここで終了
-            if (flag)
+            if (moved)
             {
                 return true;
             }
